@@ -4,7 +4,7 @@ namespace PSAdmin.Extensions
 	using PSAdmin.Core.Interfaces;
 
 	/// <summary>
-	/// Always reports enabled, so the host runs it at start-up, though Configure does nothing.
+	/// Always reports enabled, so the host runs it at start-up, though Execute does nothing.
 	/// </summary>
 	public class AnotherTask : PluginBase, IStartUpTask
 	{
@@ -16,7 +16,7 @@ namespace PSAdmin.Extensions
 			}
 		}
 
-		public void Configure()
+		public void Execute()
 		{
 		}
 	}

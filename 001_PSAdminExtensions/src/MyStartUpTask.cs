@@ -8,7 +8,7 @@ namespace PSAdmin.Extensions
 	public class MyStartUpTask : PluginBase, IStartUpTask
 	{
 		/// <summary>
-		/// This overrides the name PluginBase gives, and Configure prints it.
+		/// This overrides the name PluginBase gives, and Execute prints it.
 		/// </summary>
 		public override string Name
 		{
@@ -26,7 +26,7 @@ namespace PSAdmin.Extensions
 			}
 		}
 
-		public void Configure()
+		public void Execute()
 		{
 			// Debug.WriteLine is dropped from builds without DEBUG, so release builds print
 			// nothing.

@@ -67,7 +67,7 @@ namespace PSAdmin.Web
 
             // The connection string is chosen by the machine name, so each server needs a
             // connection string entry named after its own host.
-            return nhib.SetProperty("connection.connection_string_name", Environment.MachineName).BuildSessionFactory();
+            return nhib.SetProperty("connection.connection_string_name", System.Environment.MachineName).BuildSessionFactory();
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace PSAdmin.Data.Repositories
 
         public UserRole GetByName(string roleName)
         {
-            return _session.Linq<UserRole>().FirstOrDefault(x => x.Name.Equals(roleName, StringComparison.InvariantCultureIgnoreCase));
+            return _session.Query<UserRole>().FirstOrDefault(x => x.Name.ToLower() == roleName.ToLower());
         }
 
         public ICollection<UserRole> GetAll()

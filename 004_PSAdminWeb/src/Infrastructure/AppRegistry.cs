@@ -7,7 +7,7 @@ using StructureMap.Query;
 
 namespace PSAdmin.Web.Infrastructure
 {
-    public class AppRegistry : StructureMap.Configuration.DSL.Registry
+    public class AppRegistry : StructureMap.Registry
     {
         public AppRegistry()
         {
@@ -15,7 +15,7 @@ namespace PSAdmin.Web.Infrastructure
 
             // Resolved on every request for ISession, so each consumer gets the session bound to
             // the current request's context by Global rather than opening its own.
-            For<ISession>().TheDefault.Is.ConstructedBy(x =>
+            For<ISession>().Use("Current session", x =>
                 Global.SessionFactory.GetCurrentSession());
 
             For<IPSScriptRepository>().Use<PSScriptRepository>();
@@ -34,6 +34,7 @@ namespace PSAdmin.Web.Infrastructure
                          sc.Assembly(typeof (NVelocityTemplateService).Assembly);
 
                          sc.TheCallingAssembly();
+                         sc.Assembly("PSAdmin.Extensions");
                          sc.AddAllTypesOf<IStartUpTask>();
                          sc.WithDefaultConventions();
 

@@ -1,0 +1,7 @@
+namespace PSAdmin.Core.Domain
+{
+    public enum UserBehaviour
+    {
+        RunScript
+    }
+}

@@ -1,0 +1,7 @@
+namespace PSAdmin.Core.Interfaces
+{
+    public interface IBootstrapper
+    {
+        void BootstrapStructureMap();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using PSAdmin.Core.Domain;
+
+namespace PSAdmin.Core.Interfaces
+{
+    public interface IUserEventRepository : IRepository<UserEvent, Guid>
+    {
+    }
+}
