@@ -56,7 +56,7 @@ nohup fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:$FAS
 echo $! > "$TOOLS/fastcgi.pid"
 nginx -c "$TOOLS/nginx.conf"
 for i in $(seq 120); do
-    curl -s -o /dev/null --max-time 120 -u "admin:" "http://localhost:$PORT/" && break
+    [ "$(curl -s -o /dev/null -w '%{http_code}' --max-time 120 -u admin: "http://localhost:$PORT/")" = 200 ] && break
     sleep 1
 done
 echo "PSAdmin is at http://localhost:$PORT/ (sign in as admin, any password)"

@@ -41,6 +41,8 @@ namespace PSAdmin.Data.Repositories
         {
             using (var transaction = _session.BeginTransaction())
             {
+                // Scripts that hold the role no longer do
+                _session.CreateSQLQuery("delete from PSScriptRole where RoleId = :roleId").SetGuid("roleId", entity.Id).ExecuteUpdate();
                 _session.Delete(entity);
                 transaction.Commit();
             }

@@ -91,7 +91,7 @@ namespace PSAdmin.Web.Controllers
 
             if (!this.CanExecuteScript(script, _roleRepository.GetUserRoles(User.Identity.Name)))
             {
-                return RedirectToAction("UnAuthorized");
+                return RedirectToAction("Unauthorized");
             }
 
             return View(script);   
@@ -108,7 +108,7 @@ namespace PSAdmin.Web.Controllers
 
             if (!this.CanExecuteScript(script, _roleRepository.GetUserRoles(User.Identity.Name)))
             {
-                return RedirectToAction("UnAuthorized");
+                return RedirectToAction("Unauthorized");
             }
 
             var scriptVariables = new Dictionary<string, object>();
@@ -144,11 +144,12 @@ namespace PSAdmin.Web.Controllers
                 }
             }
 
-            // Parse the script text with the values
-            script.CommandText = _templateService.ProcessTemplate(script.CommandText, scriptVariables);
+            // Parse the script text with the values into a copy, so the stored script keeps its tokens
+            var processedScript = new PSScript { Name = script.Name, Impersonate = script.Impersonate, Username = script.Username, Password = script.Password, Domain = script.Domain };
+            processedScript.CommandText = _templateService.ProcessTemplate(script.CommandText, scriptVariables);
 
             // Execute the script and send the result to the console / session
-            string result = _scriptService.ExecuteScript(script);
+            string result = _scriptService.ExecuteScript(processedScript);
             CurrentConsole += result;
 
             var userAudit = this.CreateEvent(script.Id, UserBehaviour.RunScript, script.Name, script.Variables.ToAuditString(), string.Empty);

@@ -41,10 +41,14 @@ namespace PSAdmin.Web.Controllers
         }
 
         [HttpPost]
-        public ActionResult EditRole([Bind(Include="Name")] UserRole role)
+        public ActionResult EditRole(Guid id, [Bind(Include="Name")] UserRole role)
         {
             if (ModelState.IsValid)
             {
+                // Rename the stored role, so its id and its users stay
+                var name = role.Name;
+                role = _repository.GetById(id);
+                role.Name = name;
                 _repository.Save(role);
             }
 
