@@ -87,10 +87,6 @@ namespace System.Management.Automation.Runspaces
         // PowerShell's parameter binding converts the text to the parameter's type.
         private static string Value(object value)
         {
-            if (value is bool)
-            {
-                return (bool)value ? "$true" : "$false";
-            }
             return Text(Convert.ToString(value, CultureInfo.InvariantCulture));
         }
 
