@@ -10,6 +10,7 @@ namespace PSAdmin.Data
     public class NHibernateHelper
     {
         private static ISessionFactory _sessionFactory;
+        private static readonly object _lock = new object();
 
         /// <summary>
         /// The factory is built lazily on the first call and then kept for the life of the process.
@@ -18,13 +19,16 @@ namespace PSAdmin.Data
         {
             get
             {
-                if (_sessionFactory == null)
+                lock (_lock)
                 {
-                    var configuration = new Configuration();
-                    configuration.Configure();
-                    _sessionFactory = configuration.BuildSessionFactory();
+                    if (_sessionFactory == null)
+                    {
+                        var configuration = new Configuration();
+                        configuration.Configure();
+                        _sessionFactory = configuration.BuildSessionFactory();
+                    }
+                    return _sessionFactory;
                 }
-                return _sessionFactory;
             }
         }
 

@@ -32,6 +32,8 @@ namespace PSAdmin.Services
         int dwLogonType,
         int dwLogonProvider,
         ref IntPtr phToken);
+        [DllImport("kernel32", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr handle);
         private IntPtr _userToken = IntPtr.Zero;
 
 
@@ -98,12 +100,14 @@ namespace PSAdmin.Services
                 }
                 catch (CommandNotFoundException cex)
                 {
-                    // When Invoke throws, the message is returned in place of the timestamped
-                    // output and Close is never reached for this runspace.
+                    // When Invoke throws, the runspace is closed and the message is returned in
+                    // place of the timestamped output.
+                    runspace.Close();
                     return string.Format("The command {0} does not exist.", cex.CommandName);
                 }
                 catch (Exception ex)
                 {
+                    runspace.Close();
                     return ex.Message;
                 }
                 finally
@@ -159,9 +163,10 @@ namespace PSAdmin.Services
 
             // The identity is built from the token LogonUser wrote into _userToken; impersonation
             // lasts until EndImpersonation calls Undo.
-            WindowsIdentity tempWindowsIdentity = new WindowsIdentity(_userToken);
-
-            _impersonationContext = tempWindowsIdentity.Impersonate();
+            using (WindowsIdentity tempWindowsIdentity = new WindowsIdentity(_userToken))
+            {
+                _impersonationContext = tempWindowsIdentity.Impersonate();
+            }
 
             _loggerService.Info("User After Impersonation: " + WindowsIdentity.GetCurrent().Name);
         }
@@ -184,6 +189,8 @@ namespace PSAdmin.Services
                     // clean up the underlying token
                     _impersonationContext.Dispose();
                     _impersonationContext = null;
+                    CloseHandle(_userToken);
+                    _userToken = IntPtr.Zero;
                 }
             }
         }

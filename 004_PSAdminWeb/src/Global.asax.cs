@@ -49,6 +49,7 @@ namespace PSAdmin.Web
             CurrentSessionContext.Bind(SessionFactory.OpenSession());
 
             Bootstrapper.Boot();
+            CurrentSessionContext.Unbind(SessionFactory).Dispose();
 
             _logger = ObjectFactory.GetInstance<ILoggerService>();
 

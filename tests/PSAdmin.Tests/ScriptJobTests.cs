@@ -122,6 +122,9 @@ namespace PSAdmin.Tests
                 Assert.Equal("Who=World", audit.ScriptVariables);
             }
 
+            _admin.Post("/Script/Details/" + id, "variables[0].Key", variableId, "variables[0].Value", "$5 off");
+            Assert.Contains("Hi $5 off", _admin.Page("/"));
+
             Assert.Equal("/Script/List", Site.Location(_admin.Get("/Script/Details/999999")));
         }
 
@@ -129,16 +132,17 @@ namespace PSAdmin.Tests
         public void UsersListAndRunOnlyTheScriptsOfTheirRoles()
         {
             string user = Site.Unique("user");
-            string roleId = CreateRole(_admin, Site.Unique("Runners"));
+            string roleId = CreateRole(_admin, Site.Unique("Runners")), secondRoleId = CreateRole(_admin, Site.Unique("Runners"));
             _admin.Post("/Security/AddUserToRole/" + roleId, "username", user);
+            _admin.Post("/Security/AddUserToRole/" + secondRoleId, "username", user);
             string mine = Site.Unique("Mine"), other = Site.Unique("Other");
             string mineId = CreateScript(_admin, mine, "Write-Output mine");
-            _admin.Post("/Script/Edit", "Id", mineId, "Name", mine, "CommandText", "Write-Output mine", "scriptRoles", roleId);
+            _admin.Post("/Script/Edit", "Id", mineId, "Name", mine, "CommandText", "Write-Output mine", "scriptRoles", roleId, "scriptRoles", secondRoleId);
             string otherId = CreateScript(_admin, other, "Write-Output other");
 
             var site = new Site(user.ToUpper());
             string list = site.Page("/Script/List");
-            Assert.Contains(mine, list);
+            Assert.Single(Regex.Matches(list, mine));
             Assert.DoesNotContain(other, list);
             Assert.DoesNotContain("Create a script", list);
             Assert.Equal("/Script/Unauthorized", Site.Location(site.Get("/Script/Details/" + otherId)));

@@ -6,6 +6,7 @@ using System.Linq;
 using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.Linq;
+using NHibernate.Transform;
 using PSAdmin.Core;
 using PSAdmin.Core.Security;
 
@@ -89,6 +90,7 @@ namespace PSAdmin.Data.Repositories
             var result = _session.CreateCriteria<PSScript>()
                                 .CreateCriteria("Roles")
                                 .Add(Subqueries.PropertyIn("Id", roleIds))
+                                .SetResultTransformer(Transformers.DistinctRootEntity)
                                 .List<PSScript>();
 
             // emulate PagedList

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Mvc;
 using PSAdmin.Core;
@@ -139,7 +140,8 @@ namespace PSAdmin.Web.Controllers
                     {
                         var value = variables[scriptVariable.Id];
                         scriptVariable.Value = value;
-                        scriptVariables.Add(scriptVariable.Token, value);
+                        // The value goes in as a quoted PowerShell string, so it is data and not code
+                        scriptVariables.Add(scriptVariable.Token, "$('" + Regex.Replace(value, "['\u2018\u2019\u201A\u201B]", "$0$0") + "')");
                     }
                 }
             }

@@ -2,6 +2,7 @@
 
 using System;
 using System.Configuration;
+using System.Linq;
 using System.Web.Security;
 using PSAdmin.Core.Interfaces;
 
@@ -34,7 +35,7 @@ namespace PSAdmin.Web.Infrastructure
             string adminUserString = ConfigurationManager.AppSettings["AdminUsers"];
             if (!string.IsNullOrEmpty(adminUserString))
             {
-                var adminUsers = adminUserString.ToLower().Split(",".ToCharArray());
+                var adminUsers = adminUserString.ToLower().Split(",".ToCharArray()).Select(x => x.Trim()).Where(x => x.Length > 0);
                 foreach (string adminUsername in adminUsers)
                 {
                     if (!Roles.IsUserInRole(adminUsername, adminRoleName))

@@ -22,7 +22,7 @@ namespace PSAdmin.Web.Infrastructure
                 }
             }
             
-            return controller;
+            return controller ?? base.GetControllerInstance(requestContext, controllerType);
         }
     }
 }
