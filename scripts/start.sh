@@ -4,7 +4,7 @@
 set -e
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 TOOLS="$ROOT/.tools"
-WEBROOT="$ROOT/004_PSAdminWeb/src"
+WEBROOT="$ROOT/src/PSAdmin.Web"
 PORT="${PSADMIN_PORT:-8080}"
 FASTCGI_PORT=$((PORT + 1000))
 DB_CONNECTION="Host=localhost;Database=psadmin;Username=psadmin;Password=psadmin"
