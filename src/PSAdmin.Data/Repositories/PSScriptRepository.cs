@@ -67,10 +67,10 @@ namespace PSAdmin.Data.Repositories
         {
             // personalize for slow connection (each round trip to DB is a perf hit)
             var totalCount = _session.CreateCriteria<PSScript>().SetProjection(Projections.RowCount()).FutureValue<Int32>();
-            var sessions = _session.CreateCriteria<PSScript>().SetFirstResult((pageIndex - 1) * pageSize)
+            var scripts = _session.CreateCriteria<PSScript>().SetFirstResult((pageIndex - 1) * pageSize)
                                                     .SetMaxResults(pageSize).Future<PSScript>().ToList();
 
-            return new PagedList<PSScript>(sessions, pageIndex, pageSize, totalCount.Value);
+            return new PagedList<PSScript>(scripts, pageIndex, pageSize, totalCount.Value);
             
         }
 

@@ -58,10 +58,10 @@ namespace PSAdmin.Data.Repositories
         {
             // personalize for slow connection (each round trip to DB is a perf hit)
             var totalCount = _session.CreateCriteria<UserEvent>().SetProjection(Projections.RowCount()).FutureValue<Int32>();
-            var sessions = _session.CreateCriteria<UserEvent>().SetFirstResult((pageIndex - 1) * pageSize)
+            var events = _session.CreateCriteria<UserEvent>().SetFirstResult((pageIndex - 1) * pageSize)
                                                     .SetMaxResults(pageSize).AddOrder(new Order("DateCreated", false)).Future<UserEvent>().ToList();
 
-            return new PagedList<UserEvent>(sessions, pageIndex, pageSize, totalCount.Value);
+            return new PagedList<UserEvent>(events, pageIndex, pageSize, totalCount.Value);
         }
     }
 }

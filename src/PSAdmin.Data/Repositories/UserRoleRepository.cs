@@ -71,10 +71,10 @@ namespace PSAdmin.Data.Repositories
         {
             // personalize for slow connection (each round trip to DB is a perf hit)
             var totalCount = _session.CreateCriteria<UserRole>().SetProjection(Projections.RowCount()).FutureValue<Int32>();
-            var _sessions = _session.CreateCriteria<UserRole>().SetFirstResult((pageIndex - 1) * pageSize)
+            var roles = _session.CreateCriteria<UserRole>().SetFirstResult((pageIndex - 1) * pageSize)
                                                     .SetMaxResults(pageSize).Future<UserRole>().ToList();
 
-            return new PagedList<UserRole>(_sessions, pageIndex, pageSize, totalCount.Value);
+            return new PagedList<UserRole>(roles, pageIndex, pageSize, totalCount.Value);
 
         }
 
@@ -84,12 +84,10 @@ namespace PSAdmin.Data.Repositories
         /// </summary>
         public ICollection<UserRole> GetUserRoles(string username)
         {
-            var roles = _session.CreateCriteria<UserRole>()
+            return _session.CreateCriteria<UserRole>()
                         .CreateCriteria("Users")
                         .Add(Restrictions.Eq("Username", username.ToLower()))
                         .List<UserRole>();
-
-            return roles;
         }
 
     }

@@ -347,8 +347,7 @@ namespace PSAdmin.Web.Controllers
             {
                 script.Password = EncryptionHelper.Encrypt(script.Password);
             }
-            var scriptId = _scriptRepository.Save(script);
-            return scriptId;
+            return _scriptRepository.Save(script);
         }
         #endregion
     }

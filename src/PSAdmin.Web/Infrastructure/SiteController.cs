@@ -22,17 +22,17 @@ namespace PSAdmin.Web.Infrastructure
         {
             get
             {
-                string output = _session.Get<string>("ConsoleSessionKey");
+                string output = _session.Get<string>(SessionKeys.ConsoleSessionKey);
                 if (string.IsNullOrEmpty(output))
                 {
                     output = string.Empty;
-                    _session.Store<string>("ConsoleSessionKey", output);
+                    _session.Store<string>(SessionKeys.ConsoleSessionKey, output);
                 }
                 return output;
             }
             set
             {
-                _session.Store<string>("ConsoleSessionKey", value);
+                _session.Store<string>(SessionKeys.ConsoleSessionKey, value);
             }
         }
     }
